@@ -82,8 +82,6 @@ namespace Sfs2X
         {
             if (client != null)
             {
-                // Shutdown wakes the reader thread, which then reports CONNECTION_LOST.
-                client.Client.Shutdown(SocketShutdown.Both);
                 client.Close();
             }
         }
