@@ -15,14 +15,16 @@ namespace Tests
     /// </summary>
     public class Client
     {
-        public StringWriter Output = new StringWriter();
-        public ClientServices Services;
-
         public Client(bool debug = true, bool print = true)
         {
+            Output = new StringWriter();
             PrintingHandler handler = new PrintingHandler(Output);
             Services = new ClientServices(handler, debug, print ? handler.Print : null);
         }
+
+        public StringWriter Output { get; private set; }
+
+        public ClientServices Services { get; private set; }
 
         public static int StartServer(string room)
         {
