@@ -55,7 +55,7 @@ namespace SmartFoxClient
             smartFox.AddLogListener(LogLevel.INFO, OnInfoLogMessage);
             smartFox.AddLogListener(LogLevel.WARN, OnWarnLogMessage);
             smartFox.AddLogListener(LogLevel.ERROR, OnErrorLogMessage);
-            smartFox.Log.EnableControlTrace = false;
+            smartFox.Log.EnableConsoleTrace = false;
             // Connections use the socket only, with no BlueBox HTTP tunnel fallback.
             smartFox.UseBlueBox = false;
 			Print(LogLevel.INFO, "Initializing... Version {0}", smartFox.Version);

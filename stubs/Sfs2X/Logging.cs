@@ -11,6 +11,6 @@ namespace Sfs2X.Logging
 
     public class Logger
     {
-        public bool EnableControlTrace { get; set; }
+        public bool EnableConsoleTrace { get; set; }
     }
 }
